@@ -1,0 +1,7 @@
+namespace Talmevel.FileSystem
+{
+    public interface IFileInfoFactory
+    {
+        IFileInfo CreateFileInfo(string filePath);
+    }
+}

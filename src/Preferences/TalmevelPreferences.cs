@@ -1,0 +1,9 @@
+using Talmevel.Authorization;
+
+namespace Talmevel.Preferences
+{
+    public class TalmevelPreferences
+    {
+        public AuthorizationCache AuthorizationCache { get; set; } = new AuthorizationCache();
+    }
+}

@@ -1,0 +1,12 @@
+using PluginCommon.Utils;
+
+namespace Talmevel.Rest
+{
+    public class NativeMethodsWrapper : INativeMethods
+    {
+        public bool IsConnectedToInternet()
+        {
+            return NativeMethods.IsConnectedToInternet();
+        }
+    }
+}
