@@ -1,6 +1,6 @@
 using System;
 using System.Windows;
-using CommonManagedRes;
+using Talmevel.Properties;
 using Talmevel.UI;
 
 namespace Talmevel.Rest
@@ -26,8 +26,8 @@ namespace Talmevel.Rest
             bool reconnected = IsConnectedToInternet();
             while (! reconnected)
             {
-                var result = _messageBox.Show(PluginResources.Talmevel_IDS_NoInternet,
-                    PluginResources.Talmevel_IDS_NoInternetHeader,
+                var result = _messageBox.Show(Resources.IDS_NoInternet,
+                    Resources.IDS_NoInternetHeader,
                     MessageBoxButton.OKCancel,
                     MessageBoxImage.Exclamation);
                 if (result != MessageBoxResult.OK)

@@ -1,4 +1,4 @@
-using PluginCommon.Utils;
+using OutputUtils;
 
 namespace Talmevel.Rest
 {

@@ -11,7 +11,7 @@ using Talmevel.Authorization;
 using Talmevel.FileSystem;
 using Talmevel.Manifest;
 
-using CommonManagedRes;
+using Talmevel.Properties;
 
 using TechSmith.ExtensibilityFramework.Plugins;
 using TechSmith.ExtensibilityFramework.Plugins.Output;
@@ -108,7 +108,7 @@ namespace Talmevel.SessionUpload
                 shareLocationUrl = "https://" + _authorizationManager.Domain + SessionUploadConstants.ShareLocationSuffix.Replace(SessionUploadConstants.SessionIdToken, sessionUploadInfo.SessionId.ToString());
 
                 outputResultInfo.Result = OutputResult.Success;
-                outputResultInfo.Message = PluginResources.Talmevel_IDS_UploadSuccess;
+                outputResultInfo.Message = Resources.IDS_UploadSuccess;
                 outputResultInfo.OutputLocation = shareLocationUrl;
                 outputResultInfo.OpenOutputDestinationAction = () => { _process.Start(shareLocationUrl); };
                 outputResultInfo.ClipboardData = shareLocationUrl;
@@ -122,7 +122,7 @@ namespace Talmevel.SessionUpload
 
                 outputResultInfo.Result = OutputResult.UploadError;
                 outputResultInfo.Message = string.Format(CultureInfo.InvariantCulture,
-                    PluginResources.Talmevel_IDS_FileNotFoundMessage, fileNotFoundException.FileName);
+                    Resources.IDS_FileNotFoundMessage, fileNotFoundException.FileName);
             }
             catch (OperationCanceledException)
             {
@@ -131,7 +131,7 @@ namespace Talmevel.SessionUpload
                 await _sessionUploadManager.DeleteSessionUploadAsync(sessionUploadInfo.ID).ConfigureAwait(false);
 
                 outputResultInfo.Result = OutputResult.CanceledByUser;
-                outputResultInfo.Message = PluginResources.Talmevel_IDS_UploadCancelledMessage;
+                outputResultInfo.Message = Resources.IDS_UploadCancelledMessage;
             }
             finally
             {
