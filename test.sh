@@ -33,4 +33,5 @@ for _ in $(seq 60); do
     sleep 1
 done
 
-dotnet test Talmevel.slnx --no-build
+# The tests keep the preferences file in a scratch folder, not in the user's own.
+XDG_CONFIG_HOME="$PWD/.test-config" dotnet test Talmevel.slnx --no-build

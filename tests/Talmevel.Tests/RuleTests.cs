@@ -1,10 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
 using Talmevel.AmazonS3;
 using Talmevel.Authorization;
-using TechSmith.ExtensibilityFramework.Plugins.Output;
 using Xunit;
 
 namespace Talmevel.Tests
@@ -28,7 +26,7 @@ namespace Talmevel.Tests
         [Fact]
         public void ProgressStaysAt99UntilFinish()
         {
-            var listener = new RecordingOutputListener();
+            var listener = new OutputListener();
             var progress = new TotalProgressListener(200, listener);
 
             progress.Start();
@@ -39,16 +37,6 @@ namespace Talmevel.Tests
             progress.Finish();
 
             Assert.Equal(new[] { 0, 25, 99, 99, 100 }, listener.Percentages);
-        }
-
-        internal class RecordingOutputListener : IOutputListener
-        {
-            public List<int> Percentages { get; } = new List<int>();
-
-            public void ReportOutputProgress(int percentComplete, int secondsRemaining)
-            {
-                Percentages.Add(percentComplete);
-            }
         }
     }
 }

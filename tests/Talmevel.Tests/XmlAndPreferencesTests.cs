@@ -16,7 +16,7 @@ namespace Talmevel.Tests
 {
     public class XmlAndPreferencesTests : IDisposable
     {
-        private const string SoapReplyFormat =
+        internal const string SoapReplyFormat =
             "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body>" +
             "<GetPersonalFolderForUserResponse xmlns=\"http://tempuri.org/\"><GetPersonalFolderForUserResult " +
             "xmlns:a=\"http://schemas.datacontract.org/2004/07/Talmevel.Server.Services.PublicAPI.V46.Soap\">{0}" +
