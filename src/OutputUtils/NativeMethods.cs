@@ -10,7 +10,7 @@ namespace OutputUtils
     internal static class NativeMethods
     {
         /// <summary>
-        /// Sets an Internet option for the process (WinINet).
+        /// The WinINet option that overrides a stored browser behaviour, such as cookie persistence, for this process.
         /// </summary>
         public const int INTERNET_OPTION_SUPPRESS_BEHAVIOR = 81;
 
