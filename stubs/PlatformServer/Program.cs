@@ -22,9 +22,10 @@ var s3 = new S3UploadTarget(uploads);
 app.Use(async (context, next) =>
 {
     var path = context.Request.Path.Value ?? string.Empty;
-    if (path.StartsWith("/Talmevel/", StringComparison.Ordinal) && path["/Talmevel/".Length..].TrimStart('/').StartsWith("Upload/", StringComparison.Ordinal))
+    var target = path.StartsWith("/Talmevel/", StringComparison.Ordinal) ? path["/Talmevel/".Length..].TrimStart('/') : string.Empty;
+    if (target.StartsWith("Upload/", StringComparison.Ordinal))
     {
-        await s3.HandleAsync(context, path["/Talmevel/".Length..].TrimStart('/')["Upload/".Length..]);
+        await s3.HandleAsync(context, target["Upload/".Length..]);
         return;
     }
 

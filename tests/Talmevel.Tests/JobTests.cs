@@ -92,7 +92,7 @@ namespace Talmevel.Tests
             var browser = new Browser(_protocolContext);
             var plugin = new TalmevelOutputPlugin(_protocolContext, browser, new ConnectedInternetChecker(), _shareDialog);
 
-            var result = await plugin.OutputAsync(new[] { WriteOutput("clip.mp4", 100) }, _outputListener, CancellationToken.None);
+            var result = await OutputClipAsync(plugin);
 
             Assert.Equal(OutputResult.Success, result.Result);
             Assert.Empty(browser.OpenedUrls);
@@ -105,7 +105,7 @@ namespace Talmevel.Tests
             plugin.AuthorizationManager.SignOut();
             var before = StoredUploads();
 
-            var result = await plugin.OutputAsync(new[] { WriteOutput("clip.mp4", 100) }, _outputListener, CancellationToken.None);
+            var result = await OutputClipAsync(plugin);
 
             Assert.True(string.IsNullOrEmpty(ReadPreferences().AccessToken));
             Assert.True(string.IsNullOrEmpty(ReadPreferences().RefreshToken));
@@ -121,7 +121,7 @@ namespace Talmevel.Tests
             _shareDialog.Accept = null;
             var before = StoredUploads();
 
-            var result = await plugin.OutputAsync(new[] { WriteOutput("clip.mp4", 100) }, _outputListener, CancellationToken.None);
+            var result = await OutputClipAsync(plugin);
 
             Assert.Equal(OutputResult.CanceledByUser, result.Result);
             Assert.Equal(before, StoredUploads());
@@ -133,7 +133,7 @@ namespace Talmevel.Tests
             var plugin = SignedInPlugin();
             var before = StoredUploads();
 
-            var result = await plugin.OutputAsync(new[] { WriteOutput("clip.mp4", 100) }, _outputListener, new CancellationToken(true));
+            var result = await OutputClipAsync(plugin, new CancellationToken(true));
 
             Assert.Equal(OutputResult.CanceledByUser, result.Result);
             Assert.Equal(Resources.IDS_UploadCancelledMessage, result.Message);
@@ -161,7 +161,7 @@ namespace Talmevel.Tests
             var second = StartPlugin();
             first.AuthorizationManager.RefreshAccessToken();
 
-            var result = await second.OutputAsync(new[] { WriteOutput("clip.mp4", 100) }, _outputListener, CancellationToken.None);
+            var result = await OutputClipAsync(second);
 
             Assert.Equal(Resources.IDS_NotSignedIn, result.Message);
             Assert.False(second.AuthorizationManager.IsSignedIn);
@@ -210,7 +210,7 @@ namespace Talmevel.Tests
             preferences.Write();
             var plugin = StartPlugin();
 
-            var result = await plugin.OutputAsync(new[] { WriteOutput("clip.mp4", 100) }, _outputListener, CancellationToken.None);
+            var result = await OutputClipAsync(plugin);
 
             Assert.Equal(Resources.IDS_NotSignedIn, result.Message);
         }
@@ -225,6 +225,11 @@ namespace Talmevel.Tests
             var plugin = StartPlugin();
             plugin.AuthorizationManager.LaunchWebSignIn();
             return plugin;
+        }
+
+        private Task<OutputResultInfo> OutputClipAsync(TalmevelOutputPlugin plugin, CancellationToken cancellationToken = default)
+        {
+            return plugin.OutputAsync(new[] { WriteOutput("clip.mp4", 100) }, _outputListener, cancellationToken);
         }
 
         private FileMetadata WriteOutput(string name, int size)
