@@ -52,7 +52,8 @@ namespace Talmevel
 
             var authorizationManager = new AuthorizationManager(protocolContext, process, new PkceFactory(),
                 new JwtSecurityTokenHandlerFactory(), httpWebRequestFactory, streamReaderFactory, new AuthorizationWebInfoSerializer(),
-                _preferencesManager.Preferences.AuthorizationCache, webExceptionChecker, internetChecker);
+                _preferencesManager.Preferences.AuthorizationCache, webExceptionChecker, internetChecker,
+                _preferencesManager.Preferences.PlatformDomain);
             var folderManager = new FolderManager(authorizationManager, httpWebRequestFactory, webExceptionChecker, internetChecker,
                 streamReaderFactory, new PersonalFolderSerializer());
             var sessionUploadManager = new SessionUploadManager(authorizationManager, httpWebRequestFactory, new StreamWriterFactory(),

@@ -66,8 +66,9 @@ namespace Talmevel.AmazonS3
         /// <returns>An asynchronous operation.</returns>
         public async Task<CompleteMultipartUploadResponse> UploadFileAsync()
         {
-            // One client serves the initiate, part and complete requests of this upload.
-            IAmazonS3 s3Client = CreateS3Client();
+            // One client serves the initiate, part and complete requests of this upload, and is
+            // disposed when it ends.
+            using IAmazonS3 s3Client = CreateS3Client();
 
             InitiateMultipartUploadResponse initiateUploadResponse = null;
             // The helper returns a plain Task, so the response is captured through the closure.
@@ -175,9 +176,8 @@ namespace Talmevel.AmazonS3
             var uploadResponses = new List<UploadPartResponse>();
             var partNumber = 1;
             long filePosition = 0;
-            // A zero-length file sends no parts, and the complete request then carries no part
-            // ETags.
-            while (filePosition < fileSize)
+            // A zero-length file sends one empty part, since the complete request needs at least one.
+            while (filePosition < fileSize || partNumber == 1)
             {
                 var uploadPartRequest = new UploadPartRequest
                 {

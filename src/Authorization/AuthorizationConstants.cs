@@ -4,6 +4,11 @@ namespace Talmevel.Authorization
     {
         public const string ClientId = "YOUR_CLIENT_ID";
 
+        /// <summary>
+        /// The domain of the platform's hosts, under which the sign-in page also lies.
+        /// </summary>
+        public const string PlatformDomain = "videoplatform.example";
+
         public const string CamtasiaProductName = "camtasiastudio";
         public const string AuthProtocolPath = "output/talmevel/auth";
         public const string TalmevelOauthTokenPath = "/Talmevel/oauth2/connect/token";

@@ -20,6 +20,7 @@ namespace Talmevel.Authorization
         private readonly IAuthorizationCache _authorizationCache;
         private readonly IWebExceptionChecker _webExceptionChecker;
         private readonly IInternetChecker _internetChecker;
+        private readonly string _platformDomain;
 
         private string _signInCode;
         private PkceCodes _pkceCodes;
@@ -37,7 +38,8 @@ namespace Talmevel.Authorization
             IAuthorizationWebInfoSerializer authorizationWebInfoSerializer,
             IAuthorizationCache authorizationCache,
             IWebExceptionChecker webExceptionChecker,
-            IInternetChecker internetChecker)
+            IInternetChecker internetChecker,
+            string platformDomain)
         {
             _protocolContext = protocolContext ?? throw new ArgumentNullException(nameof(protocolContext));
             _process = process ?? throw new ArgumentNullException(nameof(process));
@@ -51,6 +53,7 @@ namespace Talmevel.Authorization
             _authorizationCache = authorizationCache ?? throw new ArgumentNullException(nameof(authorizationCache));
             _webExceptionChecker = webExceptionChecker ?? throw new ArgumentNullException(nameof(webExceptionChecker));
             _internetChecker = internetChecker ?? throw new ArgumentNullException(nameof(internetChecker));
+            _platformDomain = platformDomain ?? throw new ArgumentNullException(nameof(platformDomain));
 
             _protocolContext.ProtocolStringReceived +=
                 OnProtocolStringReceived;
@@ -149,7 +152,7 @@ namespace Talmevel.Authorization
         private void OnProtocolStringReceived(object sender, ProtocolEventArgs e)
         {
             var protocolUri = new Uri(e.ProtocolString);
-            if (VerifyProtocolUri(protocolUri) == false)
+            if (VerifyProtocolUri(protocolUri) == false || _pkceCodes == null)
             {
                 return;
             }
@@ -206,7 +209,7 @@ namespace Talmevel.Authorization
         private IHttpWebRequest CreateRefreshTokenWebRequest()
         {
             var requestBodyString = AuthorizationConstants.RefreshTokenUrlParams
-                .Replace(AuthorizationConstants.RefreshTokenToken, RefreshToken);
+                .Replace(AuthorizationConstants.RefreshTokenToken, Uri.EscapeDataString(RefreshToken));
 
             return CreateTokenWebRequest(requestBodyString);
         }
@@ -235,15 +238,26 @@ namespace Talmevel.Authorization
         private string GetTokenWebResponse(IHttpWebRequest httpWebRequest)
         {
             var response = httpWebRequest.GetHttpWebResponse();
-            var responseStream = response.GetResponseStream();
-            char[] buffer = new char[response.ContentLength];
-            using (var reader = _streamReaderFactory.CreateStreamReader(responseStream))
+            try
             {
-                reader.Read(buffer, 0, (int)response.ContentLength);
-            }
+                var responseStream = response.GetResponseStream();
+                var tokenJson = new StringBuilder();
+                var buffer = new char[4096];
+                using (var reader = _streamReaderFactory.CreateStreamReader(responseStream))
+                {
+                    int read;
+                    while ((read = reader.Read(buffer, 0, buffer.Length)) > 0)
+                    {
+                        tokenJson.Append(buffer, 0, read);
+                    }
+                }
 
-            response.Close();
-            return new string(buffer);
+                return tokenJson.ToString();
+            }
+            finally
+            {
+                response.Close();
+            }
         }
 
         private static void AddAuthorizationHeaderToRequest(IHttpWebRequest httpWebRequest)
@@ -277,6 +291,13 @@ namespace Talmevel.Authorization
             var securityToken = jwtSecurityTokenHandler.ReadToken(token);
             UserId = new Guid(securityToken.Subject);
             var issuerUri = new Uri(securityToken.Issuer);
+            // The token requests go to the issuer's host, so only a host of the platform's domain is taken.
+            if (string.Equals(issuerUri.Host, _platformDomain, StringComparison.OrdinalIgnoreCase) == false
+                && issuerUri.Host.EndsWith("." + _platformDomain, StringComparison.OrdinalIgnoreCase) == false)
+            {
+                throw new TalmevelAuthorizationException("Token issuer not recognized: " + issuerUri.Host);
+            }
+
             Domain = issuerUri.Host;
             Username = securityToken.GetClaimFromType(AuthorizationConstants.UsernameClaimType);
         }

@@ -28,12 +28,17 @@ namespace Talmevel.Manifest
             };
             var xmlWriter = _xmlWriterFactory.CreateXmlWriter(manifestInfo.ManifestFilePath, writerSettings);
 
-            await xmlWriter.WriteStartDocumentAsync();
-            await WriteSessionAsync(xmlWriter, manifestInfo);
-            await xmlWriter.WriteEndDocumentAsync();
-            await xmlWriter.FlushAsync();
-
-            xmlWriter.Close();
+            try
+            {
+                await xmlWriter.WriteStartDocumentAsync();
+                await WriteSessionAsync(xmlWriter, manifestInfo);
+                await xmlWriter.WriteEndDocumentAsync();
+                await xmlWriter.FlushAsync();
+            }
+            finally
+            {
+                xmlWriter.Close();
+            }
         }
 
         private void ValidateManifestInfo(ManifestInfo manifestInfo)

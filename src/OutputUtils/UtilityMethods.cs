@@ -29,9 +29,9 @@ namespace OutputUtils
             // The native option reads a 4-byte int, so the buffer is sized from int and the length
             // argument passed below is 4.
             Marshal.StructureToPtr(3, suppressOptionValue, true);
-            // The option is set against this window's handle, so it applies only to this process
-            // and leaves the stored setting alone.
-            NativeMethods.InternetSetOption((new WindowInteropHelper(window)).Handle, NativeMethods.INTERNET_OPTION_SUPPRESS_BEHAVIOR, suppressOptionValue, 4);
+            // The option takes no handle: it applies to this whole process and leaves the stored
+            // setting alone.
+            NativeMethods.InternetSetOption(IntPtr.Zero, NativeMethods.INTERNET_OPTION_SUPPRESS_BEHAVIOR, suppressOptionValue, 4);
             Marshal.FreeCoTaskMem(suppressOptionValue);
         }
         #endregion

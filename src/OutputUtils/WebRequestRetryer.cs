@@ -44,6 +44,8 @@ namespace OutputUtils
         /// <returns>The response on success; otherwise null.</returns>
         public static async Task<HttpResponseMessage> DoRequestAsync(Func<Task<HttpResponseMessage>> request, CancellationToken cancelToken)
         {
+            // Awaits may resume on other threads, so this call is told apart by an ID of its own.
+            var requestId = Interlocked.Increment(ref _lastRequestId);
             // Try the request up to MaxRetries times.
             for (int i = 0; i < MaxRetries; i++)
             {
@@ -52,10 +54,10 @@ namespace OutputUtils
                 {
                     var response = await request().ConfigureAwait(false);
 
-                    // Since this thread is the one successfully handling requests to the auth server, set the master thread to the non-existent thread ID.
-                    if (_masterThreadId == Environment.CurrentManagedThreadId)
+                    // Since this request is the one successfully handling requests to the auth server, set the master request to the non-existent request ID.
+                    if (_masterRequestId == requestId)
                     {
-                        _masterThreadId = InvalidThreadId;
+                        _masterRequestId = InvalidRequestId;
                     }
 
                     return response;
@@ -99,9 +101,9 @@ namespace OutputUtils
                 if (isLastTry)
                 {
                     // 5) Since this is the last try, tell the user there's an issue, and continue based on the user's choice.
-                    ShowOrWaitForErrorMessageBox();
-                    // _shouldRetry is static, so threads that did not show the prompt act on the
-                    // master thread's last answer.
+                    ShowOrWaitForErrorMessageBox(requestId);
+                    // _shouldRetry is static, so requests that did not show the prompt act on the
+                    // master request's last answer.
                     if (_shouldRetry)
                     {
                         // The loop's i++ follows, so a retried round starts at i=1. That gives
@@ -110,6 +112,12 @@ namespace OutputUtils
                     }
                     else
                     {
+                        // The master request gives up, so the next failing request asks again.
+                        if (_masterRequestId == requestId)
+                        {
+                            _masterRequestId = InvalidRequestId;
+                        }
+
                         break;
                     }
                 }
@@ -128,18 +136,18 @@ namespace OutputUtils
         /// Using this function on a <see cref="Task"/> or <see cref="System.Threading.Tasks.Task{TResult}"/>
         /// may cause a deadlock.
         /// </remarks>
-        private static void ShowOrWaitForErrorMessageBox()
+        private static void ShowOrWaitForErrorMessageBox(int requestId)
         {
             // The lock makes threads queue here. It is re-entrant for the same thread, which this
             // relies on.
             lock (ThreadLock)
             {
-                // Only the master thread, or the first thread when there is none, shows the
+                // Only the master request, or the first request when there is none, shows the
                 // prompt. Others wait on the lock, skip the dialog and reuse the stored answer.
-                if (_masterThreadId == InvalidThreadId || _masterThreadId == Environment.CurrentManagedThreadId)
+                if (_masterRequestId == InvalidRequestId || _masterRequestId == requestId)
                 {
-                    // This thread is the master thread, so show the error message box.
-                    _masterThreadId = Environment.CurrentManagedThreadId;
+                    // This request is the master request, so show the error message box.
+                    _masterRequestId = requestId;
 
                     // Show the message box to the end user.
                     _shouldRetry = MessageBox.Show(_errorBody, _errorTitle, MessageBoxButton.YesNo) == MessageBoxResult.Yes;
@@ -151,14 +159,19 @@ namespace OutputUtils
         #region Thead Handling
 
         /// <summary>
-        /// The thread ID that no managed thread can have.
+        /// The request ID that no request has.
         /// </summary>
-        private const int InvalidThreadId = -1;
+        private const int InvalidRequestId = -1;
 
         /// <summary>
-        /// The ID of the managed thread calling the error dialog
+        /// The ID of the request calling the error dialog
         /// </summary>
-        private static int _masterThreadId = InvalidThreadId;
+        private static int _masterRequestId = InvalidRequestId;
+
+        /// <summary>
+        /// The ID given to the latest request.
+        /// </summary>
+        private static int _lastRequestId;
 
         /// <summary>
         /// Object to use to control access to code.

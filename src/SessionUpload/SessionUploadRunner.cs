@@ -104,7 +104,7 @@ namespace Talmevel.SessionUpload
                 await _sessionUploadManager.UpdateSessionUploadAsync(sessionUploadInfo).ConfigureAwait(false);
 
                 // session upload must be completed before session id is set and returned
-                sessionUploadInfo.SessionId = await GetSessionIdAsync(sessionUploadInfo.ID).ConfigureAwait(false);
+                sessionUploadInfo.SessionId = await GetSessionIdAsync(sessionUploadInfo.ID, cancellationToken).ConfigureAwait(false);
                 shareLocationUrl = "https://" + _authorizationManager.Domain + SessionUploadConstants.ShareLocationSuffix.Replace(SessionUploadConstants.SessionIdToken, sessionUploadInfo.SessionId.ToString());
 
                 outputResultInfo.Result = OutputResult.Success;
@@ -234,10 +234,10 @@ namespace Talmevel.SessionUpload
         }
 
         /// <summary>
-        /// Polls every SessionIdRetryDelay until SessionId is set. It has no upper bound and does
-        /// not observe the cancellation token.
+        /// Polls every SessionIdRetryDelay until SessionId is set or the cancellation token is
+        /// cancelled. It has no upper bound.
         /// </summary>
-        private async Task<Guid?> GetSessionIdAsync(Guid sessionUploadId)
+        private async Task<Guid?> GetSessionIdAsync(Guid sessionUploadId, CancellationToken cancellationToken)
         {
             // Draft will become a session upon successful upload processing, and Session Id for processed session file is not null
             var sessionUploadInfo = await _sessionUploadManager.GetSessionUploadInfoAsync(sessionUploadId).ConfigureAwait(false);
@@ -246,6 +246,7 @@ namespace Talmevel.SessionUpload
             {
                 // Sleep while upload is being processed
                 await _task.Delay(SessionUploadConstants.SessionIdRetryDelay).ConfigureAwait(false);
+                cancellationToken.ThrowIfCancellationRequested();
 
                 sessionUploadInfo = await _sessionUploadManager.GetSessionUploadInfoAsync(sessionUploadId).ConfigureAwait(false);
             }

@@ -62,8 +62,8 @@ app.MapPost("/Talmevel/oauth2/connect/token", async (HttpRequest request) =>
         "refresh_token" => platform.RedeemRefreshToken(form["refresh_token"].ToString()),
         _ => null,
     };
-    // The plug-in reads exactly Content-Length characters of the reply.
-    return json == null ? Results.BadRequest() : Results.Bytes(Encoding.UTF8.GetBytes(json), "application/json");
+    // Sent chunked, with no Content-Length, as token endpoints may answer.
+    return json == null ? Results.BadRequest() : Results.Stream(body => body.WriteAsync(Encoding.UTF8.GetBytes(json)).AsTask(), "application/json");
 });
 
 app.MapGet("/Talmevel/api/v1/auth/legacyLogin", (HttpContext context) =>

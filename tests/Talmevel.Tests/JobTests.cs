@@ -34,6 +34,9 @@ namespace Talmevel.Tests
         public JobTests()
         {
             File.Delete(PreferencesPath);
+            var preferences = new PreferencesManager<TalmevelPreferences>(PreferencesPath);
+            preferences.Preferences.PlatformDomain = "localhost";
+            preferences.Write();
             Directory.CreateDirectory(_outputFolder);
             _browser = new Browser(_protocolContext);
         }
@@ -179,6 +182,16 @@ namespace Talmevel.Tests
 
             Assert.True(plugin.AuthorizationManager.IsSignedIn);
             Assert.Equal(accessToken, plugin.AuthorizationManager.AccessToken);
+        }
+
+        [Fact]
+        public void SignInTokenOfAHostOutsideThePlatformsDomainIsRefused()
+        {
+            File.Delete(PreferencesPath);
+            var plugin = StartPlugin();
+
+            Assert.Throws<TalmevelAuthorizationException>(() => plugin.AuthorizationManager.LaunchWebSignIn());
+            Assert.False(plugin.AuthorizationManager.IsSignedIn);
         }
 
         [Fact]

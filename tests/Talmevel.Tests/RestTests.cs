@@ -1,10 +1,19 @@
 using System;
+using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
+using Amazon.S3.Model;
+using Talmevel.AmazonS3;
+using Talmevel.FileSystem;
+using Talmevel.Manifest;
 using Talmevel.Rest;
 using Talmevel.SessionUpload;
 using Talmevel.Xml;
+using TechSmith.ExtensibilityFramework.Plugins;
+using TechSmith.ExtensibilityFramework.Plugins.Output;
 using Xunit;
 
 namespace Talmevel.Tests
@@ -99,6 +108,26 @@ namespace Talmevel.Tests
             Assert.Single(_http.Requests);
         }
 
+        [Fact]
+        public async Task CancelWhileTheSessionIsAwaitedDeletesTheUpload()
+        {
+            var output = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".mp4");
+            File.WriteAllBytes(output, new byte[10]);
+            _http.Reply(HttpStatusCode.Created, SessionUploadJson).Reply(HttpStatusCode.OK, SessionUploadJson)
+                .Reply(HttpStatusCode.OK, SessionUploadJson).Reply(HttpStatusCode.OK, SessionUploadJson);
+            var processing = new ProcessingThatNeverEnds();
+            var runner = new SessionUploadRunner(new ManifestInfoFactory(new FileWrapper()), new ManifestWriter(new XmlWriterFactory()),
+                SessionUploadManager(), _user, processing, new TotalProgressListenerFactory(), new FileInfoFactory(), new FileWrapper(),
+                new Browser(new ProtocolContext()), processing) { OutputTitle = "title", OutputDescription = "description" };
+
+            var result = await runner.RunSessionUploadAsync(new[] { new FileMetadata { FilePath = output, FileSize = 10 } },
+                new OutputListener(), processing.Cancellation.Token);
+
+            File.Delete(output);
+            Assert.Equal(OutputResult.CanceledByUser, result.Result);
+            Assert.Equal("DELETE", _http.Requests.Last().Method);
+        }
+
         private SessionUploadManager SessionUploadManager()
         {
             return new SessionUploadManager(_user, _http, new StreamWriterFactory(), new StreamReaderFactory(),
@@ -108,6 +137,25 @@ namespace Talmevel.Tests
         private FolderManager FolderManager()
         {
             return new FolderManager(_user, _http, _http, _connection, new StreamReaderFactory(), new PersonalFolderSerializer());
+        }
+
+        /// <summary>
+        /// Uploads nothing, and the user cancels while the platform has not yet made the session.
+        /// </summary>
+        private class ProcessingThatNeverEnds : IAmazonS3UploaderFactory, IAmazonS3Uploader, ITask
+        {
+            public CancellationTokenSource Cancellation { get; } = new CancellationTokenSource();
+
+            public IAmazonS3Uploader CreateAmazonS3Uploader(ITotalProgressListener totalProgressListener, CancellationToken cancellationToken,
+                string filePath, string uploadTarget) => this;
+
+            public Task<CompleteMultipartUploadResponse> UploadFileAsync() => Task.FromResult(new CompleteMultipartUploadResponse());
+
+            public Task Delay(TimeSpan timeout)
+            {
+                Cancellation.Cancel();
+                return Task.CompletedTask;
+            }
         }
 
         private class PersonalFolder : IFolderManager
