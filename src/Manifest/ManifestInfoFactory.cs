@@ -64,7 +64,7 @@ namespace Talmevel.Manifest
         private string GetCaptionFileNameForMedia(string mediaFilePath)
         {
             var directoryPath = Path.GetDirectoryName(mediaFilePath);
-            var captionFileName = Path.GetFileNameWithoutExtension(mediaFilePath) + ".srt";
+            var captionFileName = Path.GetFileNameWithoutExtension(mediaFilePath) + ManifestConstants.CaptionFileExtension;
             var captionFilePath = Path.Combine(directoryPath, captionFileName);
             if (!_file.Exists(captionFilePath))
             {

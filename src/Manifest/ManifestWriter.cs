@@ -24,7 +24,7 @@ namespace Talmevel.Manifest
             {
                 Async = true,
                 Indent = true,
-                IndentChars = "  ",
+                IndentChars = ManifestConstants.IndentChars,
             };
             var xmlWriter = _xmlWriterFactory.CreateXmlWriter(manifestInfo.ManifestFilePath, writerSettings);
 
@@ -69,14 +69,10 @@ namespace Talmevel.Manifest
 
         private async Task WriteSessionAsync(IXmlWriter xmlWriter, ManifestInfo manifestInfo)
         {
-            const string universalCaptureSpecificationVersion = "1";
-            const string universalCaptureSpecificationNamespace =
-                "http://tempuri.org/UniversalCaptureSpecification/v" + universalCaptureSpecificationVersion;
-            
-            await xmlWriter.WriteStartElementAsync(null, "Session", universalCaptureSpecificationNamespace);
+            await xmlWriter.WriteStartElementAsync(null, ManifestConstants.SessionTag, ManifestConstants.SessionNamespace);
 
-            await xmlWriter.WriteAttributeStringAsync("xmlns", "xsi", null, "http://www.w3.org/2001/XMLSchema-instance");
-            await xmlWriter.WriteAttributeStringAsync("xmlns", "xsd", null, "http://www.w3.org/2001/XMLSchema");
+            await xmlWriter.WriteAttributeStringAsync("xmlns", "xsi", null, ManifestConstants.SessionSchemaInstanceNamespace);
+            await xmlWriter.WriteAttributeStringAsync("xmlns", "xsd", null, ManifestConstants.SessionSchemaNamespace);
 
             await WriteSessionMetadataAsync(xmlWriter, manifestInfo);
 
@@ -90,30 +86,30 @@ namespace Talmevel.Manifest
 
         private static async Task WriteSessionMetadataAsync(IXmlWriter xmlWriter, ManifestInfo manifestInfo)
         {
-            await xmlWriter.WriteStartElementAsync(null, "Title", null);
+            await xmlWriter.WriteStartElementAsync(null, ManifestConstants.TitleTag, null);
             xmlWriter.WriteValue(manifestInfo.Title);
             await xmlWriter.WriteEndElementAsync();
 
-            await xmlWriter.WriteStartElementAsync(null, "Description", null);
+            await xmlWriter.WriteStartElementAsync(null, ManifestConstants.DescriptionTag, null);
             xmlWriter.WriteValue(manifestInfo.Description);
             await xmlWriter.WriteEndElementAsync();
 
-            await xmlWriter.WriteStartElementAsync(null, "Date", null);
+            await xmlWriter.WriteStartElementAsync(null, ManifestConstants.DateTag, null);
             xmlWriter.WriteValue(manifestInfo.Date);
             await xmlWriter.WriteEndElementAsync();
 
-            await xmlWriter.WriteStartElementAsync(null, "ThumbnailTime", null);
-            xmlWriter.WriteValue(string.Format(CultureInfo.InvariantCulture, "PT{0}S", (int)manifestInfo.ThumbnailTime.TotalSeconds));
+            await xmlWriter.WriteStartElementAsync(null, ManifestConstants.ThumbnailTimeTag, null);
+            xmlWriter.WriteValue(string.Format(CultureInfo.InvariantCulture, ManifestConstants.TimeInSecondsFormatter, (int)manifestInfo.ThumbnailTime.TotalSeconds));
             await xmlWriter.WriteEndElementAsync();
         }
 
         private static async Task WriteVideosAsync(IXmlWriter xmlWriter, ManifestInfo manifestInfo)
         {
-            await xmlWriter.WriteStartElementAsync(null, "Videos", null);
+            await xmlWriter.WriteStartElementAsync(null, ManifestConstants.VideosTag, null);
 
             foreach (var mediaInfo in manifestInfo.MediaInfos)
             {
-                await xmlWriter.WriteStartElementAsync(null, "Video", null);
+                await xmlWriter.WriteStartElementAsync(null, ManifestConstants.VideoTag, null);
                 await WriteMediaMetadataAsync(xmlWriter, mediaInfo);
                 await xmlWriter.WriteEndElementAsync();
             }
@@ -123,15 +119,15 @@ namespace Talmevel.Manifest
 
         private static async Task WriteMediaMetadataAsync(IXmlWriter xmlWriter, MediaInfo mediaInfo)
         {
-            await xmlWriter.WriteStartElementAsync(null, "Start", null);
-            xmlWriter.WriteValue(string.Format(CultureInfo.InvariantCulture, "PT{0}S", (int)mediaInfo.StartTime.TotalSeconds));
+            await xmlWriter.WriteStartElementAsync(null, ManifestConstants.StartTag, null);
+            xmlWriter.WriteValue(string.Format(CultureInfo.InvariantCulture, ManifestConstants.TimeInSecondsFormatter, (int)mediaInfo.StartTime.TotalSeconds));
             await xmlWriter.WriteEndElementAsync();
             
-            await xmlWriter.WriteStartElementAsync(null, "File", null);
+            await xmlWriter.WriteStartElementAsync(null, ManifestConstants.FileTag, null);
             xmlWriter.WriteValue(mediaInfo.FileName);
             await xmlWriter.WriteEndElementAsync();
 
-            await xmlWriter.WriteStartElementAsync(null, "Type", null);
+            await xmlWriter.WriteStartElementAsync(null, ManifestConstants.TypeTag, null);
             xmlWriter.WriteValue(MediaTypeToStringConverter.GetStringForMediaType(mediaInfo.MediaType));
             await xmlWriter.WriteEndElementAsync();
             
@@ -143,13 +139,13 @@ namespace Talmevel.Manifest
 
         private static async Task WriteTranscriptsAsync(IXmlWriter xmlWriter, MediaInfo mediaInfo)
         {
-            await xmlWriter.WriteStartElementAsync(null, "Transcripts", null);
+            await xmlWriter.WriteStartElementAsync(null, ManifestConstants.TranscriptsTag, null);
 
             foreach (var transcriptFileName in mediaInfo.TranscriptFileNames)
             {
-                await xmlWriter.WriteStartElementAsync(null, "Transcript", null);
+                await xmlWriter.WriteStartElementAsync(null, ManifestConstants.TranscriptTag, null);
 
-                await xmlWriter.WriteStartElementAsync(null, "File", null);
+                await xmlWriter.WriteStartElementAsync(null, ManifestConstants.FileTag, null);
                 xmlWriter.WriteValue(transcriptFileName);
                 await xmlWriter.WriteEndElementAsync();
 

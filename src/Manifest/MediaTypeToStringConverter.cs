@@ -7,13 +7,13 @@ namespace Talmevel.Manifest
             switch (mediaType)
             {
                 case MediaType.Primary:
-                    return "Primary";
+                    return ManifestConstants.PrimaryTypeValue;
 
                 case MediaType.Secondary:
-                    return "Secondary";
+                    return ManifestConstants.SecondaryTypeValue;
 
                 case MediaType.Audio:
-                    return "Audio";
+                    return ManifestConstants.AudioTypeValue;
 
                 default:
                     return null;

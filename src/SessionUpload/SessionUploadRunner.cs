@@ -184,7 +184,7 @@ namespace Talmevel.SessionUpload
                 // Get the output file name without an extension
                 var outputFileWithoutExtension = Path.GetFileNameWithoutExtension(outputFiles.First().FilePath);
                 // Compose a srtFilePath
-                var srtFilePath = Path.Combine(outputFileDirectoryPath, outputFileWithoutExtension + ".srt");
+                var srtFilePath = Path.Combine(outputFileDirectoryPath, outputFileWithoutExtension + ManifestConstants.CaptionFileExtension);
 
                 // It should be safe to include captions as far as we can check.
                 if (_file.Exists(srtFilePath))
