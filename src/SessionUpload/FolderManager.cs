@@ -101,12 +101,10 @@ namespace Talmevel.SessionUpload
         /// </summary>
         private async Task<string> GetAuthorizationCookieAsync()
         {
-            const string authorizationCookieName = ".ASPXAUTH";
-
             var getAuthWebRequest = GetAuthCookieWebRequest();
             var getAuthWebResponse = await GetHttpWebResponseOrThrowAsync(getAuthWebRequest).ConfigureAwait(false);
 
-            var responseHeaders = getAuthWebResponse.GetHeaderValue("Set-Cookie");
+            var responseHeaders = getAuthWebResponse.GetHeaderValue(RestConstants.SetCookieHeaderName);
             getAuthWebResponse.Close();
 
             var authorizationCookie = string.Empty;
@@ -114,15 +112,15 @@ namespace Talmevel.SessionUpload
             // once. Each pass cuts the text just past "name=" and takes everything up to the next
             // ';'. For "a=1; .ASPXAUTH=XYZ; path=/" the result is "XYZ". An empty value makes the
             // loop look for a later occurrence.
-            while (responseHeaders.IndexOf(authorizationCookieName, StringComparison.InvariantCulture) >= 0)
+            while (responseHeaders.IndexOf(RestConstants.AuthCookieName, StringComparison.InvariantCulture) >= 0)
             {
                 // look through all of the Set-Cookie response headers for the needed cookie
                 // some other api calls require cookies that are not of interest to us
-                responseHeaders = responseHeaders.Substring(responseHeaders.IndexOf(authorizationCookieName, StringComparison.InvariantCulture)
-                    + authorizationCookieName.Length + 1);
-                var domainIndex = responseHeaders.IndexOf(";", StringComparison.InvariantCulture);
+                responseHeaders = responseHeaders.Substring(responseHeaders.IndexOf(RestConstants.AuthCookieName, StringComparison.InvariantCulture)
+                    + RestConstants.AuthCookieName.Length + 1);
+                var cookieValueEndIndex = responseHeaders.IndexOf(";", StringComparison.InvariantCulture);
                 // With no ';' after the value, the rest of the header is the value.
-                authorizationCookie = responseHeaders.Substring(0, domainIndex > -1 ? domainIndex : responseHeaders.Length);
+                authorizationCookie = responseHeaders.Substring(0, cookieValueEndIndex > -1 ? cookieValueEndIndex : responseHeaders.Length);
 
                 if (!string.IsNullOrWhiteSpace(authorizationCookie)) break;
             }
@@ -158,7 +156,7 @@ namespace Talmevel.SessionUpload
             var requestUri = new Uri("https://" + _authorizationManager.Domain + SessionUploadConstants.LegacyLoginSuffix);
             var httpWebRequest = _httpWebRequestFactory.CreateHttpWebRequest(requestUri);
             httpWebRequest.Method = "GET";
-            httpWebRequest.ContentType = "application/json; charset=utf-8";
+            httpWebRequest.ContentType = RestConstants.JsonContentType;
             httpWebRequest.ContentLength = 0;
 
             AddAuthorizationHeader(httpWebRequest);
@@ -179,12 +177,12 @@ namespace Talmevel.SessionUpload
 
             var requestBodyBuffer = Encoding.UTF8.GetBytes(requestBody);
 
-            httpWebRequest.AddHeader("SOAPAction", SessionUploadConstants.SoapFolderHeaderValue);
+            httpWebRequest.AddHeader(RestConstants.SoapHeaderName, SessionUploadConstants.SoapFolderHeaderValue);
             httpWebRequest.Method = "POST";
-            httpWebRequest.ContentType = "text/xml; charset=utf-8";
+            httpWebRequest.ContentType = RestConstants.SoapContentType;
             httpWebRequest.ContentLength = requestBodyBuffer.Length;
 
-            var cookie = new Cookie(".ASPXAUTH", authorizationCookie)
+            var cookie = new Cookie(RestConstants.AuthCookieName, authorizationCookie)
             {
                 Domain = _authorizationManager.Domain
             };
@@ -202,7 +200,7 @@ namespace Talmevel.SessionUpload
 
         private void AddAuthorizationHeader(IHttpWebRequest httpWebRequest)
         {
-            httpWebRequest.AddHeader("Authorization", SessionUploadConstants.AuthHeaderValue.Replace(SessionUploadConstants.AccessTokenToken, _authorizationManager.AccessToken));
+            httpWebRequest.AddHeader(RestConstants.AuthHeaderName, SessionUploadConstants.AuthHeaderValue.Replace(SessionUploadConstants.AccessTokenToken, _authorizationManager.AccessToken));
         }
 
         /// <summary>

@@ -50,9 +50,7 @@ namespace Talmevel.SessionUpload
             {
                 FolderId = _folderManager.PersonalFolderId
             };
-            var sessionUploadInfoOut = await GetRestResponseWithRetryAsync(null, sessionUploadInfoIn, "POST", HttpStatusCode.Created).ConfigureAwait(false);
-
-            return sessionUploadInfoOut;
+            return await GetRestResponseWithRetryAsync(null, sessionUploadInfoIn, "POST", HttpStatusCode.Created).ConfigureAwait(false);
         }
 
         public async Task<SessionUploadInfo> GetSessionUploadInfoAsync(Guid sessionUploadId)
@@ -134,7 +132,7 @@ namespace Talmevel.SessionUpload
 
             var httpWebRequest = _httpWebRequestFactory.CreateHttpWebRequest(new Uri(fullUrl));
             httpWebRequest.Method = method;
-            httpWebRequest.ContentType = "application/json; charset=utf-8";
+            httpWebRequest.ContentType = RestConstants.JsonContentType;
 
             AddAuthorizationHeader(httpWebRequest);
             if (sessionUploadInfo == null)
@@ -215,7 +213,7 @@ namespace Talmevel.SessionUpload
 
         private void AddAuthorizationHeader(IHttpWebRequest httpWebRequest)
         {
-            httpWebRequest.AddHeader("Authorization", SessionUploadConstants.AuthHeaderValue.Replace(SessionUploadConstants.AccessTokenToken, _authorizationManager.AccessToken));
+            httpWebRequest.AddHeader(RestConstants.AuthHeaderName, SessionUploadConstants.AuthHeaderValue.Replace(SessionUploadConstants.AccessTokenToken, _authorizationManager.AccessToken));
         }
 
         #endregion Helper methods
