@@ -17,21 +17,21 @@ namespace Talmevel.AmazonS3
     /// </summary>
     public class AmazonS3Uploader : IAmazonS3Uploader
     {
-        private const string S3_RESOURCE_DATA_DESTINATION_NAME = "Upload";
+        private const string S3_RESOURCE_DATA_DESTINATION_NAME = AmazonConstants.UploadBucketName;
         /// <summary>
         /// 5 * 1024 * 1024 = 5,242,880 bytes per part. Every part except the last is this size.
         /// </summary>
-        private const long S3_MULTIPART_PART_SIZE_IN_BYTES = 5242880;
+        private const long S3_MULTIPART_PART_SIZE_IN_BYTES = AmazonConstants.UploadPartSize;
         /// <summary>
         /// The upload target must contain this delimiter. The service URL is everything up to and
         /// including it, e.g. "&lt;service&gt;/Talmevel/Upload/a/b" gives
         /// "&lt;service&gt;/Talmevel/".
         /// </summary>
-        private const string UPLOAD_TARGET_SERVICE_URL_DELIM = "/Talmevel/";
+        private const string UPLOAD_TARGET_SERVICE_URL_DELIM = AmazonConstants.UploadTargetPathFragment_Talmevel;
         /// <summary>
         /// The key prefix is everything after this delimiter. For the target above it is "a/b".
         /// </summary>
-        private const string UPLOAD_TARGET_KEY_PREFIX_DELIM = "/Talmevel/Upload/";
+        private const string UPLOAD_TARGET_KEY_PREFIX_DELIM = AmazonConstants.UploadTargetPathFragment_TalmevelUpload;
 
         private readonly IAmazonS3ClientFactory _amazonS3ClientFactory;
         private readonly IFileInfoFactory _fileInfoFactory;
@@ -185,7 +185,7 @@ namespace Talmevel.AmazonS3
                     Key = fileKey,
                     UploadId = uploadId,
                     PartNumber = partNumber,
-                    PartSize = Convert.ToInt64(S3_MULTIPART_PART_SIZE_IN_BYTES),
+                    PartSize = S3_MULTIPART_PART_SIZE_IN_BYTES,
                     FilePosition = filePosition,
                     FilePath = _filePath
                 };
@@ -203,13 +203,13 @@ namespace Talmevel.AmazonS3
 
                 // Progress is added only after a part succeeds, so a retried part counts once. A
                 // 12,582,912-byte file reports 5,242,880, 5,242,880, then 2,097,152.
-                var bytesUploaded = Math.Min(Convert.ToInt64(S3_MULTIPART_PART_SIZE_IN_BYTES), fileSize - filePosition);
+                var bytesUploaded = Math.Min(S3_MULTIPART_PART_SIZE_IN_BYTES, fileSize - filePosition);
                 _totalProgressListener.AddProgress(bytesUploaded);
 
                 partNumber++;
                 // The position always advances by a full part, so the loop ends once it reaches or
                 // passes the file size.
-                filePosition += Convert.ToInt64(S3_MULTIPART_PART_SIZE_IN_BYTES);
+                filePosition += S3_MULTIPART_PART_SIZE_IN_BYTES;
             }
 
             return uploadResponses;
@@ -257,8 +257,8 @@ namespace Talmevel.AmazonS3
         /// <returns>The key prefix.</returns>
         private string GetFileKeyPrefixFromUploadTarget()
         {
-            var keySuffixIndex = _uploadTarget.IndexOf(UPLOAD_TARGET_KEY_PREFIX_DELIM, StringComparison.InvariantCulture);
-            return _uploadTarget.Substring(keySuffixIndex + UPLOAD_TARGET_KEY_PREFIX_DELIM.Length, _uploadTarget.Length - UPLOAD_TARGET_KEY_PREFIX_DELIM.Length - keySuffixIndex);
+            var keyPrefixDelimIndex = _uploadTarget.IndexOf(UPLOAD_TARGET_KEY_PREFIX_DELIM, StringComparison.InvariantCulture);
+            return _uploadTarget.Substring(keyPrefixDelimIndex + UPLOAD_TARGET_KEY_PREFIX_DELIM.Length, _uploadTarget.Length - UPLOAD_TARGET_KEY_PREFIX_DELIM.Length - keyPrefixDelimIndex);
         }
 
         /// <summary>
