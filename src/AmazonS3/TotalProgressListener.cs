@@ -1,4 +1,3 @@
-using Talmevel;
 using System;
 using TechSmith.ExtensibilityFramework.Plugins.Output;
 

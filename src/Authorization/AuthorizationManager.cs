@@ -220,16 +220,16 @@ namespace Talmevel.Authorization
             var httpWebRequest = _httpWebRequestFactory.CreateHttpWebRequest(new Uri(httpWebRequestUrl));
             httpWebRequest.Method = "POST";
 
-            var authorizationRequestCode =
+            var requestBodyBuffer =
                 Encoding.UTF8.GetBytes(requestBodyString);
             httpWebRequest.ContentType = AuthorizationConstants.OauthRequestContentType;
-            httpWebRequest.ContentLength = authorizationRequestCode.Length;
+            httpWebRequest.ContentLength = requestBodyBuffer.Length;
 
             AddAuthorizationHeaderToRequest(httpWebRequest);
 
             using (var postStream = httpWebRequest.GetRequestStream())
             {
-                postStream.Write(authorizationRequestCode, 0, authorizationRequestCode.Length);
+                postStream.Write(requestBodyBuffer, 0, requestBodyBuffer.Length);
             }
 
             return httpWebRequest;

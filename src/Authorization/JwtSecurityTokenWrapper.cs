@@ -1,4 +1,3 @@
-using Talmevel.Authorization;
 using System;
 using System.IdentityModel.Tokens.Jwt;
 using System.Linq;
